@@ -3,10 +3,10 @@ using Microsoft.Practices.Prism.Events;
 namespace EvteRen.Event
 {
      /// <summary>
-     /// Only groups the nested event types; publish and subscribe through
-     /// EventAggregatorRepository.EventAggregator.GetEvent.
+     /// Groups the event types in the namespace EvteRen.Event.Events; publish and subscribe
+     /// through EventAggregatorRepository.EventAggregator.GetEvent.
      /// </summary>
-     public class Events
+     namespace Events
     {
         /// <summary>
         /// 登录成功
