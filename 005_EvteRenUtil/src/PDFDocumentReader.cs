@@ -2,11 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Docnet.Core;
 using Docnet.Core.Exceptions;
 using Docnet.Core.Models;
+using EvteRen.Log;
+using EvteRen.UIModel;
 
 namespace EvteRen.Util
 {
@@ -72,6 +75,31 @@ namespace EvteRen.Util
         }
 
         /// <summary>
+        /// 一页文字按段落合并：空行结束一段，段内各行连在一起（易于编辑）
+        /// </summary>
+        public List<string> GetPageParagraphs(int pageIndex)
+        {
+            var paragraphs = new List<string>();
+            string current = "";
+            foreach (var line in GetPageLines(pageIndex).Select(x => x.Trim()))
+            {
+                if (line == "")
+                {
+                    if (current != "") paragraphs.Add(current);
+                    current = "";
+                }
+                else
+                {
+                    // 英文、数字之间补一个空格，中文直接相连
+                    bool needSpace = current != "" && char.IsLetterOrDigit(current.Last()) && current.Last() < 128 && line[0] < 128;
+                    current += (needSpace ? " " : "") + line;
+                }
+            }
+            if (current != "") paragraphs.Add(current);
+            return paragraphs;
+        }
+
+        /// <summary>
         /// 一页渲染成的图片（白底）
         /// </summary>
         public Bitmap GetPageImage(int pageIndex)
@@ -94,6 +122,45 @@ namespace EvteRen.Util
                     }
                     return page;
                 }
+            }
+        }
+
+        /// <summary>
+        /// 结果文件路径：保存目录下的“源文件名.扩展名”
+        /// </summary>
+        public static string GetResultPath(string filePath, string savePath, string extension)
+        {
+            return Path.Combine(savePath, Path.GetFileNameWithoutExtension(filePath) + "." + extension.ToLower());
+        }
+
+        /// <summary>
+        /// 打开PDF、取出要转换的页后交给 write 写结果，write 返回结果路径。
+        /// 成功时 DealState 为“2”，失败为“3”并说明原因；不抛出异常。
+        /// </summary>
+        public static DealFileInfoModel Convert(string filePath, string psw, string pages, Func<PDFDocumentReader, List<int>, string> write)
+        {
+            try
+            {
+                using (var reader = new PDFDocumentReader(filePath, psw))
+                {
+                    string resultPath = write(reader, reader.GetPageIndexes(pages));
+                    return new DealFileInfoModel()
+                    {
+                        DealState = "2",
+                        DealErrorInfo = "转换成功",
+                        ResultFileFullPath = resultPath,
+                        IsResultFileDirectory = Directory.Exists(resultPath)
+                    };
+                }
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Instance.Error(ex.ToString());
+                return new DealFileInfoModel()
+                {
+                    DealState = "3",
+                    DealErrorInfo = IsPasswordError(ex) ? "密码错误" : "转换失败：" + ex.Message
+                };
             }
         }
 

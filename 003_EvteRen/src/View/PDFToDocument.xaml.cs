@@ -509,8 +509,8 @@ namespace EvteRen.View
                 if (currentSelectType == "PDFToWord")
                 {
                     var pdfToDOC = new PDFToDOC();
-                    // Only the "保持排版" (keep layout) mode uses PDFToDOC and the page range. The
-                    // other mode always passes the whole file to BLCPDFToDOC.
+                    // The "保持排版" (keep layout) mode uses PDFToDOC with the page range; the other
+                    // mode uses BLCPDFToDOC, which reads the page range from the model itself.
                     if (convertType == "保持排版")
                     {
                         if (model.SelecedtPagesInfo != "全部")
