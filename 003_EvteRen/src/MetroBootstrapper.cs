@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using EvteRen;
 using EvteRen.Util;
-using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.UnityExtensions;
 using Microsoft.Practices.ServiceLocation;
 

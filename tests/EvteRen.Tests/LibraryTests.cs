@@ -62,8 +62,10 @@ namespace EvteRen.Tests
             Assert.Equal("0", AsposeHelper.GetPDFPagesByPath(DataPath("missing.pdf")));
         }
 
-        [Fact]
-        public void OfficePageCounts()
+        /// <summary>
+        /// 在新的临时目录里建 4 页的 docx、2 个工作表的 xlsx、3 张幻灯片的 pptx
+        /// </summary>
+        public static string[] MakeOfficeFiles()
         {
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
             string docx = Path.Combine(dir, "a.docx"), xlsx = Path.Combine(dir, "a.xlsx"), pptx = Path.Combine(dir, "a.pptx");
@@ -89,11 +91,17 @@ namespace EvteRen.Tests
                     part.AddNewPart<SlidePart>().Slide = new DocumentFormat.OpenXml.Presentation.Slide();
                 }
             }
+            return new[] { docx, xlsx, pptx };
+        }
 
-            Assert.Equal(4, AsposeHelper.GetWordPagesByPath(docx));
-            Assert.Equal(2, AsposeHelper.GetExcePagesByPath(xlsx));
-            Assert.Equal(3, AsposeHelper.GetPPTPagesByPath(pptx));
-            Assert.Equal(0, AsposeHelper.GetWordPagesByPath(xlsx));
+        [Fact]
+        public void OfficePageCounts()
+        {
+            var files = MakeOfficeFiles();
+            Assert.Equal(4, AsposeHelper.GetWordPagesByPath(files[0]));
+            Assert.Equal(2, AsposeHelper.GetExcePagesByPath(files[1]));
+            Assert.Equal(3, AsposeHelper.GetPPTPagesByPath(files[2]));
+            Assert.Equal(0, AsposeHelper.GetWordPagesByPath(files[1]));
         }
 
         [Fact]

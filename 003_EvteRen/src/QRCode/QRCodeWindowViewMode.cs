@@ -1,15 +1,12 @@
 using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.Prism;
 using EvteRen.Charge;
 using EvteRen.Control;
 using System.Windows;
 using EvteRen.Event;
 using ThoughtWorks.QRCode.Codec;
-using ThoughtWorks.QRCode.Codec.Data;
 using EvteRen.Log;
 using Newtonsoft.Json;
 using EvteRen.Util;
-using EvteRen.UserCenter;
 using EvteRen.UIModel;
 
 namespace EvteRen.QRCode

@@ -1,7 +1,6 @@
 using EvteRen.Event;
 using EvteRen.UIModel;
 using EvteRen.Util;
-using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.ViewModel;
 using System.Collections.Generic;
