@@ -28,11 +28,13 @@ namespace EvteRen.Util
         /// <summary>
         /// 打开PDF，psw为空时按无密码打开；密码不对时抛出 DocnetLoadDocumentException
         /// </summary>
-        public PDFDocumentReader(string filePath, string psw = "", double scaling = 2)
+        public PDFDocumentReader(string filePath, string psw = "")
         {
+            // 图片按两倍大小渲染（144 DPI）
+            var dimensions = new PageDimensions(2.0);
             docReader = string.IsNullOrEmpty(psw)
-                ? DocLib.Instance.GetDocReader(filePath, new PageDimensions(scaling))
-                : DocLib.Instance.GetDocReader(filePath, psw, new PageDimensions(scaling));
+                ? DocLib.Instance.GetDocReader(filePath, dimensions)
+                : DocLib.Instance.GetDocReader(filePath, psw, dimensions);
         }
 
         /// <summary>
