@@ -105,6 +105,19 @@ namespace EvteRen.Tests
         }
 
         [Fact]
+        public void DroppedFolderYieldsListedExtensionsAtAnyDepth()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
+            var sub = dir.CreateSubdirectory("sub");
+            File.WriteAllBytes(Path.Combine(sub.FullName, "b.PDF"), new byte[2048]);
+            File.WriteAllText(Path.Combine(dir.FullName, "a.txt"), "");
+
+            var files = UtilHelper.GetAllFiles(dir, new List<string> { ".pdf" });
+            Assert.Equal(new[] { Path.Combine(sub.FullName, "b.PDF") }, files);
+            Assert.Equal("2KB", UtilHelper.GeTFileCountSize(files[0]));
+        }
+
+        [Fact]
         public void CatalogueHoldsEveryConvertType()
         {
             List<ConvertTypeModel> catalogue = DataQueryService.GetModualCatalogs();
