@@ -28,7 +28,7 @@ namespace EvteRen.ApiServer
         /// <summary>
         /// 收到的反馈与统计：路径与内容
         /// </summary>
-        public List<KeyValuePair<string, string>> Records { get; } = new List<KeyValuePair<string, string>>();
+        private readonly List<KeyValuePair<string, string>> records = new List<KeyValuePair<string, string>>();
 
         public ApiServer(string prefix)
         {
@@ -46,16 +46,13 @@ namespace EvteRen.ApiServer
                     {
                         Handle(listener.GetContext());
                     }
-                    catch (Exception ex) when (ex is HttpListenerException || ex is ObjectDisposedException || ex is InvalidOperationException)
+                    catch (Exception ex)
                     {
+                        // 单个请求出错（如客户端中途断开）不影响后面的请求
+                        Console.WriteLine(ex.Message);
                     }
                 }
             }) { IsBackground = true }.Start();
-        }
-
-        public void Stop()
-        {
-            listener.Close();
         }
 
         private void Handle(HttpListenerContext context)
@@ -107,7 +104,7 @@ namespace EvteRen.ApiServer
                     case "stats/limit":
                     case "stats/govip":
                     case "stats/convert":
-                        Records.Add(new KeyValuePair<string, string>(path, body));
+                        records.Add(new KeyValuePair<string, string>(path, body));
                         Console.WriteLine(path + " " + body);
                         answer = Success(null);
                         break;
