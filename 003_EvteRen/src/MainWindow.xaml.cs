@@ -41,15 +41,15 @@ namespace EvteRen
             EventAggregatorRepository.EventAggregator.GetEvent<LoginSuccessInfosEvent>().Subscribe(x => Dispatcher.BeginInvoke(new Action(() =>
             {
                 SystemVar.CurrentUserInfo = x;
-                ShowUserInfo();
+                RefreshUserInfo();
             })));
-            EventAggregatorRepository.EventAggregator.GetEvent<UpdateUserInfoEvent>().Subscribe(x => Dispatcher.BeginInvoke(new Action(ShowUserInfo)));
+            EventAggregatorRepository.EventAggregator.GetEvent<UpdateUserInfoEvent>().Subscribe(x => Dispatcher.BeginInvoke(new Action(RefreshUserInfo)));
             EventAggregatorRepository.EventAggregator.GetEvent<OpenMemberEvent>().Subscribe(x => Dispatcher.BeginInvoke(new Action(OpenMember)));
             EventAggregatorRepository.EventAggregator.GetEvent<LogOutMemberEvent>().Subscribe(x => Dispatcher.BeginInvoke(new Action(() =>
             {
                 SystemVar.CurrentUserInfo = null;
                 UserInfoPopup.IsOpen = false;
-                ShowUserInfo();
+                RefreshUserInfo();
             })));
             EventAggregatorRepository.EventAggregator.GetEvent<ReturnMainWindowEvent>().Subscribe(x => Dispatcher.BeginInvoke(new Action(() =>
             {
@@ -96,7 +96,7 @@ namespace EvteRen
         /// <summary>
         /// 按登录状态显示登录按钮或用户名，以及会员信息
         /// </summary>
-        private void ShowUserInfo()
+        private void RefreshUserInfo()
         {
             UserInfo user = SystemVar.CurrentUserInfo;
             LoginBtn.Visibility = user == null ? Visibility.Visible : Visibility.Collapsed;
