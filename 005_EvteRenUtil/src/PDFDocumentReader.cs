@@ -53,7 +53,7 @@ namespace EvteRen.Util
         /// <summary>
         /// 要转换的页（从0开始）：“全部”或“起始页-结束页”（从1开始，含两端）
         /// </summary>
-        public List<int> GetPageIndexes(string pages)
+        private List<int> GetPageIndexes(string pages)
         {
             if (string.IsNullOrWhiteSpace(pages) || pages == "全部")
             {
