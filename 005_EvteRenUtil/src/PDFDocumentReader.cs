@@ -66,13 +66,13 @@ namespace EvteRen.Util
         }
 
         /// <summary>
-        /// 一页文字的各行
+        /// 一页文字的各行；PDFium 把行末的连字符换成 U+FFFE 并接上下一行，这里还原为 -
         /// </summary>
         public List<string> GetPageLines(int pageIndex)
         {
             using (var pageReader = docReader.GetPageReader(pageIndex))
             {
-                return pageReader.GetText().Replace("\r\n", "\n").Replace('\r', '\n').Split('\n').ToList();
+                return pageReader.GetText().Replace('\uFFFE', '-').Replace("\r\n", "\n").Replace('\r', '\n').Split('\n').ToList();
             }
         }
 

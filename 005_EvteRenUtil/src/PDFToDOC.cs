@@ -30,7 +30,7 @@ namespace EvteRen.Util
         {
             if (saveType == "DOC")
             {
-                var rtf = new StringBuilder(@"{\rtf1\ansi\deff0{\fonttbl{\f0 SimSun;}}\f0\fs21");
+                var rtf = new StringBuilder(@"{\rtf1\ansi\deff0{\fonttbl{\f0 SimSun;}}\f0\fs21 ");
                 for (int i = 0; i < pages.Count; i++)
                 {
                     pages[i].ForEach(x => rtf.Append(ToRtf(x)).AppendLine(@"\par"));

@@ -46,8 +46,19 @@ namespace EvteRen.Tests
             var result = Succeeded(new PDFToDOC().PDFToWordByPath(Pdf, saveDir, "DOC", "保持排版", new DealFileInfoModel()));
             string rtf = File.ReadAllText(result.ResultFileFullPath);
             Assert.StartsWith(@"{\rtf1", rtf);
+            Assert.Contains(@"\fs21 Page one alpha\par", rtf);
             Assert.Contains(@"Page two beta\par", rtf);
             Assert.Equal(2, rtf.Split(new[] { @"\page" }, StringSplitOptions.None).Length - 1);
+        }
+
+        [Fact]
+        public void HyphenAtALineEndStaysAHyphen()
+        {
+            var result = Succeeded(new PDFToDOC().PDFToWordByPath(LibraryTests.DataPath("Hyphen.pdf"), saveDir, "DOCX", "保持排版", new DealFileInfoModel()));
+            using (var stream = File.OpenRead(result.ResultFileFullPath))
+            {
+                Assert.Contains(new XWPFDocument(stream).Paragraphs, x => x.Text.Contains("inter-national"));
+            }
         }
 
         [Fact]
