@@ -25,6 +25,8 @@ namespace EvteRen.Control
             {
                 Background = new SolidColorBrush(Color.FromArgb(28, 0, 0, 0))
             };
+            //未指定父窗口时，以主窗口为父窗口
+            owner = owner ?? Application.Current.MainWindow;
             UIElement _element = owner.Content as UIElement;
             owner.Content = null;
             var _layout = new Grid();

@@ -20,7 +20,8 @@ namespace EvteRen.Control
         public string SelectedPages = "";
         /// <summary>
         /// pageCount must parse as an integer, and selectedPages must be "全部" or contain '-'.
-        /// Otherwise Window_Loaded or SureBtn_Click throws. The constructor dims the owner itself.
+        /// Otherwise Window_Loaded or SureBtn_Click throws. The constructor dims the owner itself,
+        /// the main window when no owner is given.
         /// </summary>
         public SelectPagesPopup(string pageCount, string selectedPages, Window owner = null)
         {
@@ -31,6 +32,8 @@ namespace EvteRen.Control
             {
                 Background = new SolidColorBrush(Color.FromArgb(28, 0, 0, 0))
             };
+            //未指定父窗口时，以主窗口为父窗口
+            owner = owner ?? Application.Current.MainWindow;
             UIElement _element = owner.Content as UIElement;
             owner.Content = null;
             var _layout = new Grid();
@@ -58,7 +61,8 @@ namespace EvteRen.Control
         private void SureBtn_Click(object sender, RoutedEventArgs e)
         {
             // The checks run in order, so each int.Parse below is reached only after the regex has
-            // allowed digits with an optional leading '+'. For example, "+3" parses as 3.
+            // allowed digits with an optional leading '+' and the number fits in an int. For
+            // example, "+3" parses as 3.
             if (string.IsNullOrEmpty(StartPage.Text) || string.IsNullOrEmpty(EndPage.Text))
             {
                 this.WarningTextBlock.Text = "起始页数不能为空";
@@ -67,6 +71,12 @@ namespace EvteRen.Control
             else if (!Regex.IsMatch(StartPage.Text, @"^[+]?[0-9]+$") || !Regex.IsMatch(EndPage.Text, @"^[+]?[0-9]+$"))
             {
                 this.WarningTextBlock.Text = "起始页数必须是大于0的数字";
+                return;
+            }
+            else if (!int.TryParse(StartPage.Text, out _) || !int.TryParse(EndPage.Text, out _))
+            {
+                //超出整数范围的页数必然超过总页数
+                this.WarningTextBlock.Text = "最大页数不能超过" + PageCount;
                 return;
             }
             else if (int.Parse(StartPage.Text) < 1)

@@ -13,8 +13,8 @@ namespace EvteRen.Control
     public partial class SettingPswPopup : Window
     {
         /// <summary>
-        /// The owner is dimmed on construction instead of in a static helper, so an owner must be
-        /// given. Window_Closed removes the overlay.
+        /// The owner is dimmed on construction instead of in a static helper; without one the main
+        /// window is dimmed. Window_Closed removes the overlay.
         /// </summary>
         public SettingPswPopup(Window owner = null)
         {
@@ -23,6 +23,8 @@ namespace EvteRen.Control
             {
                 Background = new SolidColorBrush(Color.FromArgb(28, 0, 0, 0))
             };
+            //未指定父窗口时，以主窗口为父窗口
+            owner = owner ?? Application.Current.MainWindow;
             UIElement _element = owner.Content as UIElement;
             owner.Content = null;
             var _layout = new Grid();
