@@ -66,7 +66,8 @@ namespace EvteRen
                         var code = end >= 0 ? temp.Substring(0, end) : temp;
                         webBrowser.Source = null;
 
-                        var tmpObj = JsonConvert.DeserializeObject<FeedBackResponse<UserInfo>>(UtilHelper.Get("http://v2.portal.example/user/info?type=wechat&code=" + code + ""));
+                        //请求失败（无应答）时按登录失败处理，重新打开登录页
+                        var tmpObj = JsonConvert.DeserializeObject<FeedBackResponse<UserInfo>>(UtilHelper.Get("https://v2.portal.example/user/info?type=wechat&code=" + code + "")) ?? new FeedBackResponse<UserInfo>();
                         if (tmpObj != null)
                         {
                             if (tmpObj.success && tmpObj.data != null)

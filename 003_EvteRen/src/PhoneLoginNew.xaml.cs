@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -10,6 +11,7 @@ using Newtonsoft.Json;
 using System.Threading;
 using System.Text.RegularExpressions;
 using EvteRen.Control;
+using EvteRen.Log;
 
 namespace EvteRen
 {
@@ -47,7 +49,16 @@ namespace EvteRen
             }
             Task task = new Task(() =>
                 {
-                    FeedBackResponse<UserInfo> tmpObj = JsonConvert.DeserializeObject<FeedBackResponse<UserInfo>>(UtilHelper.Get("http://v2.portal.example/user/info?type=phone&code="+viewModel.VerificationCode+"&phone=" + viewModel.PhoneNumber + ""));
+                    FeedBackResponse<UserInfo> tmpObj = null;
+                    try
+                    {
+                        tmpObj = JsonConvert.DeserializeObject<FeedBackResponse<UserInfo>>(UtilHelper.Get("https://v2.portal.example/user/info?type=phone&code="+viewModel.VerificationCode+"&phone=" + viewModel.PhoneNumber + ""));
+                    }
+                    catch (Exception ex)
+                    {
+                        //应答不是有效的JSON，按请求失败处理
+                        LogHelper.Instance.Error(ex.ToString());
+                    }
                     if (tmpObj != null && tmpObj.success )
                     {
                         IsLoginSuccess = true;
@@ -56,6 +67,10 @@ namespace EvteRen
                     else if(tmpObj!=null&&tmpObj.error!=null)
                     {
                         this.viewModel.WarningMessage = tmpObj.error.message;
+                    }
+                    else
+                    {
+                        this.viewModel.WarningMessage = "登录失败，请再次尝试";
                     }
                 });
             task.Start();
@@ -67,7 +82,16 @@ namespace EvteRen
             Task task = new Task(() =>
                 {
                     viewModel.WarningMessage = "";
-                    FeedBackResponse<UserInfo> tmpObj = JsonConvert.DeserializeObject<FeedBackResponse<UserInfo>>(UtilHelper.Get("http://v2.portal.example/sms/sendcode?phone=" + viewModel.PhoneNumber + ""));
+                    FeedBackResponse<UserInfo> tmpObj = null;
+                    try
+                    {
+                        tmpObj = JsonConvert.DeserializeObject<FeedBackResponse<UserInfo>>(UtilHelper.Get("http://v2.portal.example/sms/sendcode?phone=" + viewModel.PhoneNumber + ""));
+                    }
+                    catch (Exception ex)
+                    {
+                        //应答不是有效的JSON，按请求失败处理
+                        LogHelper.Instance.Error(ex.ToString());
+                    }
                     if (tmpObj != null && tmpObj.success)
                     {
                         viewModel.GetMsgBtnVisibility = Visibility.Collapsed;
@@ -93,6 +117,10 @@ namespace EvteRen
                     else if (tmpObj != null && tmpObj.error != null)
                     {
                         this.viewModel.WarningMessage = tmpObj.error.message;
+                    }
+                    else
+                    {
+                        this.viewModel.WarningMessage = "获取验证码失败，请再次尝试";
                     }
                 });
             task.Start();

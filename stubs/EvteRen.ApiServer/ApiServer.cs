@@ -30,9 +30,12 @@ namespace EvteRen.ApiServer
         /// </summary>
         private readonly List<KeyValuePair<string, string>> records = new List<KeyValuePair<string, string>>();
 
-        public ApiServer(string prefix)
+        public ApiServer(params string[] prefixes)
         {
-            listener.Prefixes.Add(prefix);
+            foreach (string prefix in prefixes)
+            {
+                listener.Prefixes.Add(prefix);
+            }
         }
 
         public void Start()

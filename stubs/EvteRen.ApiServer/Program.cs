@@ -7,13 +7,13 @@ namespace EvteRen.ApiServer
     public static class Program
     {
         /// <summary>
-        /// 参数：监听前缀，默认 http://127.0.0.1:5080/
+        /// 参数：一个或多个监听前缀（如 http 与 https 各一个），默认 http://127.0.0.1:5080/
         /// </summary>
         public static void Main(string[] args)
         {
-            string prefix = args.Length > 0 ? args[0] : "http://127.0.0.1:5080/";
-            new ApiServer(prefix).Start();
-            Console.WriteLine("EvteRen 接口替身已启动：" + prefix);
+            string[] prefixes = args.Length > 0 ? args : new[] { "http://127.0.0.1:5080/" };
+            new ApiServer(prefixes).Start();
+            Console.WriteLine("EvteRen 接口替身已启动：" + string.Join(" ", prefixes));
             Thread.Sleep(Timeout.Infinite);
         }
     }

@@ -62,12 +62,9 @@ namespace EvteRen.Charge
                     if (!string.IsNullOrEmpty(res))
                     {
                         FeedBackResponse<List<ChargeInfo>> chargeInfo = JsonConvert.DeserializeObject<FeedBackResponse<List<ChargeInfo>>>(res);
-                        if (chargeInfo != null && chargeInfo.success)
+                        if (chargeInfo != null && chargeInfo.success && chargeInfo.data != null && chargeInfo.data.Count > 0)
                         {
                             Guid groupName = Guid.NewGuid();
-                            // Assumes data holds at least one plan; an empty list throws inside
-                            // the task and nothing is logged, because the catch only covers
-                            // starting the task.
                             List<ChargeInfo> chargeInfoList = chargeInfo.data.ToList();
                             chargeInfoList[0].isChecked = true;
                             viewModel.CurrentChargeInfo = chargeInfoList[0];
@@ -77,11 +74,11 @@ namespace EvteRen.Charge
                             ObservableCollection<ChargeInfo> chargeCollection = new ObservableCollection<ChargeInfo>(chargeInfoList);
                             viewModel.ChargeInfoItems = chargeCollection;
                         }
-                        else if (chargeInfo != null && chargeInfo.error != null)
+                        else
                         {
                             this.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                AlertPopup.ShowDialog(this, chargeInfo.error.message);
+                                AlertPopup.ShowDialog(this, chargeInfo != null && chargeInfo.error != null ? chargeInfo.error.message : "获取会员价格表失败");
                             }));
                         }
                     }
@@ -244,10 +241,9 @@ namespace EvteRen.Charge
             Point rightbottom = new Point(vipConvert.ActualWidth, vipConvert.ActualHeight);
             leftTop = vipConvert.PointToScreen(leftTop);
             rightbottom = vipConvert.PointToScreen(rightbottom);
-            // The rectangle's width and height use device-independent sizes while its corner is in
-            // screen pixels, so on scaled displays it can differ from the area the button really
-            // covers.
-            RG customArea = new RG((int)leftTop.X, (int)leftTop.Y, (int)vipConvert.ActualWidth, (int)vipConvert.ActualHeight);
+            // Both corners are in screen pixels, so the rectangle covers the button on scaled
+            // displays too.
+            RG customArea = new RG((int)leftTop.X, (int)leftTop.Y, (int)(rightbottom.X - leftTop.X), (int)(rightbottom.Y - leftTop.Y));
             if (pointerPos.x <= customArea.Left || pointerPos.x >= customArea.Left + customArea.Widht || pointerPos.y <= customArea.Top || pointerPos.y >= customArea.Top + customArea.Height)
             {
                 //鼠标不在组件上

@@ -60,7 +60,7 @@ namespace EvteRen.Charge
                     if (!string.IsNullOrEmpty(priceInfoResult))
                     {
                         var data = JsonConvert.DeserializeObject<FeedBackResponse<List<ChargeInfo>>>(priceInfoResult);
-                        if (data != null && data.success)
+                        if (data != null && data.success && data.data != null && data.data.Count > 0)
                         {
                            Guid groupName= Guid.NewGuid();
                             List<ChargeInfo> chargeInfoes = data.data.ToList();
@@ -80,13 +80,13 @@ namespace EvteRen.Charge
                             ObservableCollection<ChargeInfo> items = new ObservableCollection<ChargeInfo>(chargeInfoes);
                             viewModel.ChargeInfoItems = items;
                         }
-                        else if (data != null && data.error != null)
+                        else
                         {
                             // The popup is a UI element, so it is marshalled back to the
                             // dispatcher from the worker thread.
                             this.Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                AlertPopup.ShowDialog(this, data.error.message);
+                                AlertPopup.ShowDialog(this, data != null && data.error != null ? data.error.message : "获取会员价格表失败");
                             }));
                         }
                     }

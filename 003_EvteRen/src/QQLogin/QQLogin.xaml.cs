@@ -108,9 +108,10 @@ namespace EvteRen.QQLogin
                     if (!string.IsNullOrEmpty(codeStr) && !string.IsNullOrEmpty(oauthState) && string.Equals(stateStr, oauthState, StringComparison.Ordinal))
                     {
                         // Clearing the source first stops the callback page from showing while the
-                        // user info is fetched.
+                        // user info is fetched; a request that gets no answer counts as a failed
+                        // lookup, so the authorize page comes back.
                         this.webBrowser.Source =  null;
-                        FeedBackResponse<UserInfo> userInfo = JsonConvert.DeserializeObject<FeedBackResponse<UserInfo>>(UtilHelper.Get("http://api.pdfconvert.example/user/info?type=qq&code=" + codeStr));
+                        FeedBackResponse<UserInfo> userInfo = JsonConvert.DeserializeObject<FeedBackResponse<UserInfo>>(UtilHelper.Get("https://api.pdfconvert.example/user/info?type=qq&code=" + codeStr)) ?? new FeedBackResponse<UserInfo>();
                         if (userInfo != null)
                         {
                             if (userInfo.success && userInfo.data != null)

@@ -9,6 +9,7 @@ namespace EvteRen.QRCode
     using Newtonsoft.Json;
     using System;
     using System.ComponentModel;
+    using System.Runtime.InteropServices;
     using System.Drawing;
     using System.Drawing.Imaging;
     using System.Threading.Tasks;
@@ -53,6 +54,8 @@ namespace EvteRen.QRCode
         /// </summary>
         private ChargeInfo chargeInfo;
 
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         public QRCodeWindow(ChargeInfo currentInfo)
         {
@@ -263,8 +266,13 @@ namespace EvteRen.QRCode
                     {
                         QRCodeEncoder codeEncode = new QRCodeEncoder();
                         codeEncode.QRCodeVersion = 14; //二维码版本类型，此处用的类型是 14 版本。 
-                        Bitmap bmp = codeEncode.Encode(barcode, System.Text.Encoding.GetEncoding("GB2312"));
-                        this.codeImage.Source = Imaging.CreateBitmapSourceFromHBitmap(bmp.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        using (Bitmap bmp = codeEncode.Encode(barcode, System.Text.Encoding.GetEncoding("GB2312")))
+                        {
+                            //复制成 BitmapSource 后释放 GDI 位图句柄
+                            IntPtr hBitmap = bmp.GetHbitmap();
+                            this.codeImage.Source = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                            DeleteObject(hBitmap);
+                        }
                     }), DispatcherPriority.Background);
             }
             catch (Exception ex)

@@ -240,7 +240,7 @@ namespace EvteRen.View
                     var allDealFileInfoUnVip = new List<DealFileInfoModel>();
                     allDealFileInfoUnVip.Add(btn.Tag as DealFileInfoModel);
                     //非vip，将无法选择页数且大于1的文件从队列中挑出，提示vip
-                    var remindDealFileInfoUnVip = allDealFileInfoUnVip.Find(x => x.PageCount != "加密" && int.Parse(x.PageCount.ToString()) > 1);
+                    var remindDealFileInfoUnVip = allDealFileInfoUnVip.Find(x => x.PageCount != "加密" && int.TryParse(x.PageCount, out int pageCount) && pageCount > 1);
                     // The third argument tells the popup whether any file has more than one page
                     // (1) or not (0). Conversion only goes ahead if the user accepts, and then
                     // only the first page is converted.
@@ -338,7 +338,7 @@ namespace EvteRen.View
                     var allDealFileInfoUnVip = new List<DealFileInfoModel>();
                     allDealFileInfoUnVip.Add(btn.Tag as DealFileInfoModel);
                     //非vip，将无法选择页数且大于1的文件从队列中挑出，提示vip
-                    var remindDealFileInfoUnVip = allDealFileInfoUnVip.Find(x => x.PageCount != "加密" && int.Parse(x.PageCount.ToString()) > 1);
+                    var remindDealFileInfoUnVip = allDealFileInfoUnVip.Find(x => x.PageCount != "加密" && int.TryParse(x.PageCount, out int pageCount) && pageCount > 1);
                     if (TransformRemindPopup.ShowDialog(Application.Current.MainWindow, viewModel.ConvertTypeId, remindDealFileInfoUnVip == null ? 0 : 1, ""))
                     {
                         //将转换文终集合类型修改为“首页”
@@ -414,7 +414,7 @@ namespace EvteRen.View
                         }
                     }
                     //非vip，将无法选择页数且大于1的文件从队列中挑出，提示vip
-                    var remindDealFileInfoUnVip = allDealFileInfoUnVip.Find(x => x.PageCount != "加密" && int.Parse(x.PageCount.ToString()) > 1);
+                    var remindDealFileInfoUnVip = allDealFileInfoUnVip.Find(x => x.PageCount != "加密" && int.TryParse(x.PageCount, out int pageCount) && pageCount > 1);
                     if (TransformRemindPopup.ShowDialog(Application.Current.MainWindow, viewModel.ConvertTypeId, remindDealFileInfoUnVip == null ? 0 : 1, ""))
                     {
                         //将转换文终集合类型修改为“首页”

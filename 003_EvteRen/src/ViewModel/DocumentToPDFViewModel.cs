@@ -230,27 +230,28 @@ namespace EvteRen.ViewModel
                         DragFileGridVisibility = Visibility.Collapsed;
                     }
                     // Page counting opens every file, so it runs off the UI thread. The setter
-                    // returns before PageCount is filled in. The loop reads CurrentSelectType and
-                    // _DealFileInfosDataList at run time, so a change made meanwhile affects the
-                    // files still to be counted.
+                    // returns before PageCount is filled in. The task keeps the type and the list of
+                    // this assignment, so a change made meanwhile does not reach the files it counts.
+                    string selectType = CurrentSelectType;
+                    ObservableCollection<DealFileInfoModel> dealFileInfos = _DealFileInfosDataList;
                     Task task = new Task(() =>
                     {
                         // The select-all flag is true only when every file is selected. For an
                         // empty list, Any returns false, so the flag becomes true.
-                        IsAllSelect = !_DealFileInfosDataList.Any(x => !x.IsSelect);
-                        foreach (DealFileInfoModel fileModel in _DealFileInfosDataList)
+                        IsAllSelect = !dealFileInfos.Any(x => !x.IsSelect);
+                        foreach (DealFileInfoModel fileModel in dealFileInfos)
                         {
-                            if (CurrentSelectType == "WordToPDF")
+                            if (selectType == "WordToPDF")
                             {
                                 //获取文件页数
                                 fileModel.PageCount = AsposeHelper.GetWordPagesByPath(fileModel.FileFullPath).ToString();
                             }
-                            else if (CurrentSelectType == "ExcelToPDF")
+                            else if (selectType == "ExcelToPDF")
                             {
                                 //获取文件页数
                                 fileModel.PageCount = AsposeHelper.GetExcePagesByPath(fileModel.FileFullPath).ToString();
                             }
-                            else if (CurrentSelectType == "PictureToPDF")
+                            else if (selectType == "PictureToPDF")
                             {
                                 //获取文件大小
                                 fileModel.PageCount = UtilHelper.GeTFileCountSize(fileModel.FileFullPath);
@@ -259,7 +260,7 @@ namespace EvteRen.ViewModel
                                 // layout stays the same.
                                 fileModel.SelectPageBtnVisibility = Visibility.Hidden;
                             }
-                            else if (CurrentSelectType == "PPTToPDF")
+                            else if (selectType == "PPTToPDF")
                             {
                                 //获取文件页数
                                 fileModel.PageCount = AsposeHelper.GetPPTPagesByPath(fileModel.FileFullPath).ToString();

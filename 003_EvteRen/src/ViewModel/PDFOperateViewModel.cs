@@ -233,21 +233,23 @@ namespace EvteRen.ViewModel
                     }
                     // Reading page counts opens every PDF, so it runs in the background. The
                     // selection states below are set after the setter has returned, as each file
-                    // is processed.
+                    // is processed, by the type and for the list of this assignment.
+                    string selectType = CurrentSelectType;
+                    ObservableCollection<DealFileInfoModel> dealFileInfos = _DealFileInfosDataList;
                     Task task = new Task(() =>
                     {
                         // The initial flag is true only if every file is selected, and true for an
                         // empty list. The encrypt and decrypt checks below may later force it to
                         // false.
-                        IsAllSelect = !_DealFileInfosDataList.Any(x => !x.IsSelect);
-                        foreach (DealFileInfoModel fileModel in _DealFileInfosDataList)
+                        IsAllSelect = !dealFileInfos.Any(x => !x.IsSelect);
+                        foreach (DealFileInfoModel fileModel in dealFileInfos)
                         {
                             //获取文件页数
                             fileModel.PageCount = AsposeHelper.GetPDFPagesByPath(fileModel.FileFullPath);
                             // PageCount doubles as an encryption marker. When it equals "加密", the
                             // file is treated as encrypted rather than counted. For encryption,
                             // those files are deselected and given DealState "4".
-                            if (CurrentSelectType == "PDFEncrypt")
+                            if (selectType == "PDFEncrypt")
                             {
                                 //已加密文件不选中
                                 if (fileModel.PageCount == "加密")
@@ -260,7 +262,7 @@ namespace EvteRen.ViewModel
                             // For decryption, the rule is reversed. Any file not marked "加密" is
                             // deselected and given DealState "5". Once one file is deselected,
                             // select-all stays false.
-                            if (CurrentSelectType == "PDFDecrypt")
+                            if (selectType == "PDFDecrypt")
                             {
                                 //未加密文件不选中
                                 if (fileModel.PageCount != "加密")
@@ -273,7 +275,7 @@ namespace EvteRen.ViewModel
                             }
                             // In merge mode every file gets DealBtnStyle "0". This is applied to
                             // every file regardless of its page count or encryption state.
-                            if (CurrentSelectType == "PDFMerge")
+                            if (selectType == "PDFMerge")
                             {
                                 fileModel.DealBtnStyle = "0";
                             }

@@ -27,7 +27,7 @@ namespace EvteRen.WeChatLogin
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            webBrowser.Navigate(new Uri("http://login.example/usera/wx_login99"));
+            webBrowser.Navigate(new Uri("http://login.example/user/wx_login"));
         }
 
         private void WebBrowser_Navigating(object sender, NavigatingCancelEventArgs e)
@@ -53,7 +53,8 @@ namespace EvteRen.WeChatLogin
                         string code = ampIndex >= 0 ? tokenWithLast.Substring(0, ampIndex) : tokenWithLast;
                         webBrowser.Source = null;
 
-                        FeedBackResponse<UserInfo> result = JsonConvert.DeserializeObject<FeedBackResponse<UserInfo>>(UtilHelper.Get("http://v2.login.example/user/info?type=wechat&code=" + code ?? ""));
+                        //请求失败（无应答）时按登录失败处理，重新打开登录页
+                        FeedBackResponse<UserInfo> result = JsonConvert.DeserializeObject<FeedBackResponse<UserInfo>>(UtilHelper.Get("https://v2.login.example/user/info?type=wechat&code=" + code ?? "")) ?? new FeedBackResponse<UserInfo>();
                         if (result != null)
                         {
                             if (result.success && result.data != null)
