@@ -215,16 +215,16 @@ namespace EvteRen.Charge
         [DllImport("user32.dll", EntryPoint = "GetCursorPos", CharSet = CharSet.Auto)]
         public static extern bool GetCursorPos(out POINT pt);
 
-        private void UserControl11_MouseEnter(object sender, MouseEventArgs e)
+        private void VipConvertibility_MouseEnter(object sender, MouseEventArgs e)
         {
             showInfoIsMouseEnter = true;
         }
 
-        private void UserControl11_MouseLeave(object sender, MouseEventArgs e)
+        private void VipConvertibility_MouseLeave(object sender, MouseEventArgs e)
         {
             if (showInfoIsMouseEnter)
             {
-                pop1.IsOpen = false;
+                showInfoPopup.IsOpen = false;
             }
             showInfoIsMouseEnter = false;
         }
@@ -243,14 +243,14 @@ namespace EvteRen.Charge
             rightbottom = vipConvert.PointToScreen(rightbottom);
             // Both corners are in screen pixels, so the rectangle covers the button on scaled
             // displays too.
-            RG customArea = new RG((int)leftTop.X, (int)leftTop.Y, (int)(rightbottom.X - leftTop.X), (int)(rightbottom.Y - leftTop.Y));
-            if (pointerPos.x <= customArea.Left || pointerPos.x >= customArea.Left + customArea.Widht || pointerPos.y <= customArea.Top || pointerPos.y >= customArea.Top + customArea.Height)
+            IntRect customArea = new IntRect((int)leftTop.X, (int)leftTop.Y, (int)(rightbottom.X - leftTop.X), (int)(rightbottom.Y - leftTop.Y));
+            if (pointerPos.x <= customArea.Left || pointerPos.x >= customArea.Left + customArea.Width || pointerPos.y <= customArea.Top || pointerPos.y >= customArea.Top + customArea.Height)
             {
                 //鼠标不在组件上
                 showInfoTimer.Stop();
                 if (!showInfoIsMouseEnter)
                 {
-                    pop1.IsOpen = false;
+                    showInfoPopup.IsOpen = false;
                 }
             }
         }
@@ -261,7 +261,7 @@ namespace EvteRen.Charge
         private void ShowInfo_MouseMove(object sender, MouseEventArgs e)
         {
             // The timer is started only once, so moving the mouse again does not restart it.
-            pop1.IsOpen = true;
+            showInfoPopup.IsOpen = true;
             if (!showInfoTimer.IsEnabled)
             {
                 showInfoTimer.Start();

@@ -3,28 +3,27 @@ namespace EvteRen.ShowUserInfo
     /// <summary>
     /// Integer rectangle of left, top, width and height. ToString prints the members for logging.
     /// </summary>
-    public class RG
+    public class IntRect
     {
         public int Left { get; set; }
 
         public int Top { get; set; }
 
-        public int Widht { get; set; }
+        public int Width { get; set; }
 
         public int Height { get; set; }
 
-        public RG(int left, int top, int widht, int height)
+        public IntRect(int left, int top, int width, int height)
         {
             this.Left = left;
             this.Top = top;
-            this.Widht = widht;
+            this.Width = width;
             this.Height = height;
         }
 
         public override string ToString()
         {
-            // The label reads "Width" even though the property is named Widht.
-            return "Left:" + this.Left + ",Top:" + this.Top + ",Width:" + this.Widht + ",Height:" + this.Height;
+            return "Left:" + this.Left + ",Top:" + this.Top + ",Width:" + this.Width + ",Height:" + this.Height;
         }
     }
 }
