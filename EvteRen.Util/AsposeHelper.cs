@@ -64,7 +64,7 @@ namespace EvteRen.Util
         /// <summary>
         /// Excel工作表数；读不了时为0
         /// </summary>
-        public static int GetExcePagesByPath(string filePath)
+        public static int GetExcelPagesByPath(string filePath)
         {
             try
             {

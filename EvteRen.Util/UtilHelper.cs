@@ -112,7 +112,7 @@ namespace EvteRen.Util
         /// <summary>
         /// 文件大小，如 512B、12.5KB、3.2MB
         /// </summary>
-        public static string GeTFileCountSize(string path)
+        public static string GetFileCountSize(string path)
         {
             long size = new FileInfo(path).Length;
             if (size < 1024)

@@ -74,33 +74,33 @@ namespace EvteRen.UIModel
             }
         }
 
-        private string _SelecedtPagesInfo = "全部";
+        private string _SelectedPagesInfo = "全部";
 
         /// <summary>
         /// 转换的页数：全部或起始页-结束页
         /// </summary>
-        public string SelecedtPagesInfo
+        public string SelectedPagesInfo
         {
-            get => this._SelecedtPagesInfo;
+            get => this._SelectedPagesInfo;
             set
             {
-                this._SelecedtPagesInfo = value;
-                this.RaisePropertyChanged("SelecedtPagesInfo");
+                this._SelectedPagesInfo = value;
+                this.RaisePropertyChanged("SelectedPagesInfo");
             }
         }
 
-        private string _BindSelecedtPagesInfo = "全部";
+        private string _BindSelectedPagesInfo = "全部";
 
         /// <summary>
         /// 界面显示的页数选择
         /// </summary>
-        public string BindSelecedtPagesInfo
+        public string BindSelectedPagesInfo
         {
-            get => this._BindSelecedtPagesInfo;
+            get => this._BindSelectedPagesInfo;
             set
             {
-                this._BindSelecedtPagesInfo = value;
-                this.RaisePropertyChanged("BindSelecedtPagesInfo");
+                this._BindSelectedPagesInfo = value;
+                this.RaisePropertyChanged("BindSelectedPagesInfo");
             }
         }
 

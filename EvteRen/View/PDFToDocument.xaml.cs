@@ -85,7 +85,7 @@ namespace EvteRen.View
                 {
                     //将转换文终集合类型修改为“全部”
                     if (viewModel.DealFileInfosDataList != null)
-                        viewModel.DealFileInfosDataList.ToList().ForEach(x => x.SelecedtPagesInfo = "全部");
+                        viewModel.DealFileInfosDataList.ToList().ForEach(x => x.SelectedPagesInfo = "全部");
                 }
             }), System.Windows.Threading.DispatcherPriority.Background);
         }
@@ -103,7 +103,7 @@ namespace EvteRen.View
                 {
                     //将转换文终集合类型修改为“全部”
                     if (viewModel.DealFileInfosDataList != null)
-                        viewModel.DealFileInfosDataList.ToList().ForEach(x => x.SelecedtPagesInfo = "全部");
+                        viewModel.DealFileInfosDataList.ToList().ForEach(x => x.SelectedPagesInfo = "全部");
                 }
             }), System.Windows.Threading.DispatcherPriority.Background);
         }
@@ -123,7 +123,7 @@ namespace EvteRen.View
                     // Non-subscribers convert only the first page, so each file is limited to
                     // "1-1" before it is handed to DealData, which reads this value when it builds
                     // the request.
-                    allDealFileInfo.ForEach(x => x.SelecedtPagesInfo = "1-1");
+                    allDealFileInfo.ForEach(x => x.SelectedPagesInfo = "1-1");
                     string saveDealFilePath = "";
                     // A batch counts as finished when dealIndex reaches dealNum. Both are reset
                     // here, which means starting a new batch while another one is still running
@@ -352,11 +352,11 @@ namespace EvteRen.View
                 // the count is being read (读取中), for encrypted files (加密) and for a count of 0.
                 if (model.PageCount != "读取中" && model.PageCount != "加密" && model.PageCount != "0")
                 {
-                    SelectPagesPopup selectPagesPopup = new SelectPagesPopup(model.PageCount, model.SelecedtPagesInfo, Application.Current.MainWindow);
+                    SelectPagesPopup selectPagesPopup = new SelectPagesPopup(model.PageCount, model.SelectedPagesInfo, Application.Current.MainWindow);
                     if (selectPagesPopup.ShowDialog() == true)
                     {
-                        model.SelecedtPagesInfo = selectPagesPopup.SelectedPages;
-                        model.BindSelecedtPagesInfo = selectPagesPopup.SelectedPages;
+                        model.SelectedPagesInfo = selectPagesPopup.SelectedPages;
+                        model.BindSelectedPagesInfo = selectPagesPopup.SelectedPages;
                     }
                 }
             }
@@ -513,9 +513,9 @@ namespace EvteRen.View
                     // mode uses BLCPDFToDOC, which reads the page range from the model itself.
                     if (convertType == "保持排版")
                     {
-                        if (model.SelecedtPagesInfo != "全部")
+                        if (model.SelectedPagesInfo != "全部")
                         {
-                            dealStateModel = pdfToDOC.PDFToWordByPath(model.FileFullPath, saveDealFilePath, saveType, convertType, model.SelecedtPagesInfo, model);
+                            dealStateModel = pdfToDOC.PDFToWordByPath(model.FileFullPath, saveDealFilePath, saveType, convertType, model.SelectedPagesInfo, model);
                         }
                         else
                         {
@@ -532,9 +532,9 @@ namespace EvteRen.View
                 else if (currentSelectType == "PDFToExcel")
                 {
                     var pDFToExcel = new PDFToExcel();
-                    if (model.SelecedtPagesInfo != "全部")
+                    if (model.SelectedPagesInfo != "全部")
                     {
-                        dealStateModel = pDFToExcel.PDFToExcelByPath(model.FileFullPath, saveDealFilePath, saveType, model.SelecedtPagesInfo, model.EncryptPswInfo);
+                        dealStateModel = pDFToExcel.PDFToExcelByPath(model.FileFullPath, saveDealFilePath, saveType, model.SelectedPagesInfo, model.EncryptPswInfo);
                     }
                     else
                     {
@@ -544,9 +544,9 @@ namespace EvteRen.View
                 else if (currentSelectType == "PDFToPPT")
                 {
                     var pDFToPPT = new PDFToPPT();
-                    if (model.SelecedtPagesInfo != "全部")
+                    if (model.SelectedPagesInfo != "全部")
                     {
-                        dealStateModel = pDFToPPT.PDFToPPTByPath(model.FileFullPath, saveDealFilePath, model.SelecedtPagesInfo, convertType, model.EncryptPswInfo);
+                        dealStateModel = pDFToPPT.PDFToPPTByPath(model.FileFullPath, saveDealFilePath, model.SelectedPagesInfo, convertType, model.EncryptPswInfo);
                     }
                     else
                     {
@@ -556,9 +556,9 @@ namespace EvteRen.View
                 else if (currentSelectType == "PDFToPicture")
                 {
                     var pDFToPicture = new PDFToPicture();
-                    if (model.SelecedtPagesInfo != "全部")
+                    if (model.SelectedPagesInfo != "全部")
                     {
-                        dealStateModel = pDFToPicture.PDFToPictureByPath(model.FileFullPath, saveDealFilePath, saveType, convertType, model.SelecedtPagesInfo, model.EncryptPswInfo);
+                        dealStateModel = pDFToPicture.PDFToPictureByPath(model.FileFullPath, saveDealFilePath, saveType, convertType, model.SelectedPagesInfo, model.EncryptPswInfo);
                     }
                     else
                     {
@@ -568,9 +568,9 @@ namespace EvteRen.View
                 else if (currentSelectType == "PDFToHTML")
                 {
                     var pDFToHTML = new PDFToHTML();
-                    if (model.SelecedtPagesInfo != "全部")
+                    if (model.SelectedPagesInfo != "全部")
                     {
-                        dealStateModel = pDFToHTML.PDFToHTMLByPath(model.FileFullPath, saveDealFilePath, model.SelecedtPagesInfo, model);
+                        dealStateModel = pDFToHTML.PDFToHTMLByPath(model.FileFullPath, saveDealFilePath, model.SelectedPagesInfo, model);
                     }
                     else
                     {
@@ -580,9 +580,9 @@ namespace EvteRen.View
                 else if (currentSelectType == "PDFToTXT")
                 {
                     var pDFToTXT = new PDFToTXT();
-                    if (model.SelecedtPagesInfo != "全部")
+                    if (model.SelectedPagesInfo != "全部")
                     {
-                        dealStateModel = pDFToTXT.PDFToTXTByPath(model.FileFullPath, saveDealFilePath, model.SelecedtPagesInfo, model.EncryptPswInfo);
+                        dealStateModel = pDFToTXT.PDFToTXTByPath(model.FileFullPath, saveDealFilePath, model.SelectedPagesInfo, model.EncryptPswInfo);
                     }
                     else
                     {
@@ -679,9 +679,9 @@ namespace EvteRen.View
                 // The selected pages have the form "start-end", and the count is end - start + 1:
                 // "1-1" gives 1 and "3-7" gives 5. A value without a dash, or with a non-number,
                 // throws here, and the record below is then not written.
-                if (model.SelecedtPagesInfo != "全部")
+                if (model.SelectedPagesInfo != "全部")
                 {
-                    string[] strArr = model.SelecedtPagesInfo.Split('-');
+                    string[] strArr = model.SelectedPagesInfo.Split('-');
                     List<int> intArr = new List<int>();
                     for (int i = int.Parse(strArr[0]); i < int.Parse(strArr[1]) + 1; i++)
                     {

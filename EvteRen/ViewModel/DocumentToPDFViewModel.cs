@@ -249,12 +249,12 @@ namespace EvteRen.ViewModel
                             else if (selectType == "ExcelToPDF")
                             {
                                 //获取文件页数
-                                fileModel.PageCount = AsposeHelper.GetExcePagesByPath(fileModel.FileFullPath).ToString();
+                                fileModel.PageCount = AsposeHelper.GetExcelPagesByPath(fileModel.FileFullPath).ToString();
                             }
                             else if (selectType == "PictureToPDF")
                             {
                                 //获取文件大小
-                                fileModel.PageCount = UtilHelper.GeTFileCountSize(fileModel.FileFullPath);
+                                fileModel.PageCount = UtilHelper.GetFileCountSize(fileModel.FileFullPath);
                                 // Images have no page selection, so the per-file page-select
                                 // button is hidden. It is hidden rather than collapsed, so the row
                                 // layout stays the same.

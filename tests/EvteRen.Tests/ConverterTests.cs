@@ -64,7 +64,7 @@ namespace EvteRen.Tests
         [Fact]
         public void WordEasyEditJoinsLinesAndKeepsTheModelsPages()
         {
-            var model = new DealFileInfoModel() { SelecedtPagesInfo = "1-1" };
+            var model = new DealFileInfoModel() { SelectedPagesInfo = "1-1" };
             var result = Succeeded(new BLCPDFToDOC().PDFToWordByPath(saveDir, "DOCX", model, Pdf));
             using (var stream = File.OpenRead(result.ResultFileFullPath))
             {

@@ -99,7 +99,7 @@ namespace EvteRen.Tests
         {
             var files = MakeOfficeFiles();
             Assert.Equal(4, AsposeHelper.GetWordPagesByPath(files[0]));
-            Assert.Equal(2, AsposeHelper.GetExcePagesByPath(files[1]));
+            Assert.Equal(2, AsposeHelper.GetExcelPagesByPath(files[1]));
             Assert.Equal(3, AsposeHelper.GetPPTPagesByPath(files[2]));
             Assert.Equal(0, AsposeHelper.GetWordPagesByPath(files[1]));
         }
@@ -114,7 +114,7 @@ namespace EvteRen.Tests
 
             var files = UtilHelper.GetAllFiles(dir, new List<string> { ".pdf" });
             Assert.Equal(new[] { Path.Combine(sub.FullName, "b.PDF") }, files);
-            Assert.Equal("2KB", UtilHelper.GeTFileCountSize(files[0]));
+            Assert.Equal("2KB", UtilHelper.GetFileCountSize(files[0]));
         }
 
         [Fact]
