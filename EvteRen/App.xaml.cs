@@ -31,7 +31,7 @@ namespace EvteRen
         private static extern bool SetForegroundWindow(IntPtr hWnd);
         [DllImport("user32.dll")]
         public static extern void SwitchToThisWindow(IntPtr hWnd, bool fAltTab);
-        private const int SW_SHOWNOMAL = 1;
+        private const int SW_SHOWNORMAL = 1;
 
         public EventWaitHandle ProgramStarted { get; set; }
 
@@ -53,7 +53,7 @@ namespace EvteRen
                         System.Diagnostics.Process.GetCurrentProcess().ProcessName);
                     foreach (var item in myProcess)
                     {
-                        ShowWindowAsync(item.MainWindowHandle, SW_SHOWNOMAL);
+                        ShowWindowAsync(item.MainWindowHandle, SW_SHOWNORMAL);
                         SetForegroundWindow(item.MainWindowHandle);
                         SwitchToThisWindow(item.MainWindowHandle, true);
                     }

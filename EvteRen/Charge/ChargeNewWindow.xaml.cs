@@ -65,7 +65,7 @@ namespace EvteRen.Charge
                         if (chargeInfo != null && chargeInfo.success && chargeInfo.data != null && chargeInfo.data.Count > 0)
                         {
                             Guid groupName = Guid.NewGuid();
-                            List<ChargeInfo> chargeInfoList = chargeInfo.data.ToList();
+                            List<ChargeInfo> chargeInfoList = chargeInfo.data;
                             chargeInfoList[0].isChecked = true;
                             viewModel.CurrentChargeInfo = chargeInfoList[0];
                             // One new GUID per load puts every plan radio button into a single

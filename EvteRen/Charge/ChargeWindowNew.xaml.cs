@@ -59,19 +59,19 @@ namespace EvteRen.Charge
                         if (data != null && data.success && data.data != null && data.data.Count > 0)
                         {
                            Guid groupName= Guid.NewGuid();
-                            List<ChargeInfo> chargeInfoes = data.data.ToList();
+                            List<ChargeInfo> chargeInfos = data.data;
                             // The first plan starts checked and selected, so paying without
                             // touching a radio button uses plan one.
-                            chargeInfoes[0].isChecked = true;
-                            viewModel.CurrentChargeInfo = chargeInfoes[0];
-                            chargeInfoes.ForEach(x => 
+                            chargeInfos[0].isChecked = true;
+                            viewModel.CurrentChargeInfo = chargeInfos[0];
+                            chargeInfos.ForEach(x => 
                             {
                                 // One fresh GUID per load is shared by every plan, so all the
                                 // radio buttons fall into a single group and checking one unchecks
                                 // the others.
                                 x.GroupName= groupName.ToString();  
                             });
-                            ObservableCollection<ChargeInfo> items = new ObservableCollection<ChargeInfo>(chargeInfoes);
+                            ObservableCollection<ChargeInfo> items = new ObservableCollection<ChargeInfo>(chargeInfos);
                             viewModel.ChargeInfoItems = items;
                         }
                         else
@@ -126,12 +126,12 @@ namespace EvteRen.Charge
         {
             try
             {
-                var radiButton = sender as System.Windows.Controls.RadioButton;
-                if (radiButton != null)
+                var radioButton = sender as System.Windows.Controls.RadioButton;
+                if (radioButton != null)
                 {
                     // Each radio button's Tag holds the plan's price_id as text, and the plan is
                     // looked up by that id.
-                    int priceId = int.Parse(radiButton.Tag.ToString());
+                    int priceId = int.Parse(radioButton.Tag.ToString());
                     viewModel.CurrentChargeInfo = viewModel.ChargeInfoItems.ToList().Find(x => x.price_id == priceId);
                 }
             }
@@ -180,9 +180,9 @@ namespace EvteRen.Charge
             group.Children.Add(content);//将内容元素添加到group中
             group.Children.Add(grid);
             owner.Content = group;  //将group赋值给窗口的内容
-            ChargeWindowNew niceWindow = new ChargeWindowNew();
-            niceWindow.Owner = owner;
-            niceWindow.ShowDialog();
+            ChargeWindowNew chargeWindow = new ChargeWindowNew();
+            chargeWindow.Owner = owner;
+            chargeWindow.ShowDialog();
         }
 
         private void Window_Closed(object sender, EventArgs e)

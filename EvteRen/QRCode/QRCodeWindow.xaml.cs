@@ -135,7 +135,7 @@ namespace EvteRen.QRCode
             PayResult payResult = SuperPaySDKWrapper.Instance.StartQRCodePayDirect
                 (qRCodePayParam.PayModel,
                 qRCodePayParam.PriceId,
-                new EventHandler<BuildQRCodeSuccessEventArgs>(this.onBuildQRCodeSuccess),
+                new EventHandler<BuildQRCodeSuccessEventArgs>(this.OnBuildQRCodeSuccess),
                 new EventHandler<StopPayEventArgs>(this.OnPayStop)
                 );
 
@@ -179,7 +179,7 @@ namespace EvteRen.QRCode
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void onBuildQRCodeSuccess(object sender, BuildQRCodeSuccessEventArgs e)
+        private void OnBuildQRCodeSuccess(object sender, BuildQRCodeSuccessEventArgs e)
         {
             if (!string.IsNullOrEmpty(e.QRCode))
             {

@@ -51,7 +51,7 @@ namespace EvteRen.View
         /// </summary>
         static object lockObj = new object();
 
-        List<string> listClass = new List<string>{ ".pdf" };
+        List<string> supportedExtensions = new List<string>{ ".pdf" };
         /// <summary>
         /// 第一次加载UserControl
         /// </summary>
@@ -774,7 +774,7 @@ namespace EvteRen.View
                 number = viewModel.DealFileInfosDataList.Last().Index;
             foreach (var filePath in filePaths)
             {
-                if (!listClass.Contains(Path.GetExtension(filePath.ToString()).ToLower()))
+                if (!supportedExtensions.Contains(Path.GetExtension(filePath).ToLower()))
                 {
                     AlertPopup.ShowDialog(Application.Current.MainWindow, "当前文件格式不支持！");
                     continue;
@@ -812,7 +812,7 @@ namespace EvteRen.View
                 {
                     if (File.Exists(item.ToString()))
                     {
-                        if (!listClass.Contains(Path.GetExtension(item.ToString()).ToLower()))
+                        if (!supportedExtensions.Contains(Path.GetExtension(item.ToString()).ToLower()))
                         {
                             AlertPopup.ShowDialog(Application.Current.MainWindow, "当前文件格式不支持！");
                             // One unsupported file stops the loop, so the remaining dropped items
@@ -830,12 +830,12 @@ namespace EvteRen.View
                     {
                         //文件夹则读取所有文件到集合中
                         DirectoryInfo dirInfo = new DirectoryInfo(item.ToString());
-                        filePaths.AddRange(UtilHelper.GetAllFiles(dirInfo, listClass));
+                        filePaths.AddRange(UtilHelper.GetAllFiles(dirInfo, supportedExtensions));
                     }
                 }
             }
 
-            AddDealFileInfosToList(filePaths.ToList());
+            AddDealFileInfosToList(filePaths);
         }
         #endregion
 
@@ -887,7 +887,7 @@ namespace EvteRen.View
                     viewModel.CurrentSelectType = currentSelectType;
                     // A new GroupName is made for each type switch, so the mode radio buttons of a
                     // list that has been replaced do not share a group with the new ones.
-                    Guid gouupName = Guid.NewGuid();
+                    Guid groupName = Guid.NewGuid();
                     switch (currentSelectType)
                     {
                         case "PDFToWord":
@@ -906,7 +906,7 @@ namespace EvteRen.View
                             // Exactly one mode is checked by default, because DealData's callers
                             // use First(x => x.IsChecked), which throws when none is checked.
                             convertTypePDFToWord.First().IsChecked = true;
-                            convertTypePDFToWord.ForEach(x => x.GroupName = gouupName.ToString());
+                            convertTypePDFToWord.ForEach(x => x.GroupName = groupName.ToString());
                             viewModel.ConvertTypeSourceList = new ObservableCollection<ComboxClassfyModel>(convertTypePDFToWord);
                             viewModel.ConvertTypeVisibility = Visibility.Visible;
                             break;
@@ -929,7 +929,7 @@ namespace EvteRen.View
                                 new ComboxClassfyModel(){Info= "保持排版"}
                             };
                             convertTypePDFToPPT.First().IsChecked = true;
-                            convertTypePDFToPPT.ForEach(x => x.GroupName = gouupName.ToString());
+                            convertTypePDFToPPT.ForEach(x => x.GroupName = groupName.ToString());
                             viewModel.ConvertTypeSourceList = new ObservableCollection<ComboxClassfyModel>(convertTypePDFToPPT);
                             viewModel.DocumentClassfySourceList = new ObservableCollection<ComboxClassfyModel>(
                                               new List<ComboxClassfyModel>
@@ -954,7 +954,7 @@ namespace EvteRen.View
                                 new ComboxClassfyModel(){Info= "是"}
                             };
                             convertTypePDFToPicture.First().IsChecked = true;
-                            convertTypePDFToPicture.ForEach(x => x.GroupName = gouupName.ToString());
+                            convertTypePDFToPicture.ForEach(x => x.GroupName = groupName.ToString());
                             viewModel.ConvertTypeSourceList = new ObservableCollection<ComboxClassfyModel>(convertTypePDFToPicture);
                             viewModel.ConvertTypeVisibility = Visibility.Visible;
                             break;
@@ -997,7 +997,7 @@ namespace EvteRen.View
                 var tempModelList = viewModel.DealFileInfosDataList.ToList();
                 // The select-all box is checked only when every row is selected; an empty list
                 // therefore also counts as all selected.
-                viewModel.IsAllSelect = tempModelList.Any(x => !x.IsSelect) ? false : true;
+                viewModel.IsAllSelect = !tempModelList.Any(x => !x.IsSelect);
             }
 
         }

@@ -34,9 +34,9 @@ namespace EvteRen.ViewModel
                     // Looks up the conversion type whose English name matches the new value. When
                     // nothing matches, ConvertTypeId keeps its previous value instead of being
                     // reset.
-                    ConvertTypeModel currenModel = SystemVar.AllConvertTypeModel.Find(x => x.ConvertTypeEnName == _currentSelectType);
-                    if (currenModel != null)
-                        ConvertTypeId = currenModel.Id;
+                    ConvertTypeModel currentModel = SystemVar.AllConvertTypeModel.Find(x => x.ConvertTypeEnName == _currentSelectType);
+                    if (currentModel != null)
+                        ConvertTypeId = currentModel.Id;
                     // Image files have no page count, so for this type the list column headers
                     // switch to size and order. Every other type shows pages and page selection.
                     // The strings are set together so the two headers never disagree.

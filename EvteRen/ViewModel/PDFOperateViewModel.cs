@@ -31,9 +31,9 @@ namespace EvteRen.ViewModel
                 {
                     // Only ConvertTypeId follows the selected type here. When no conversion type
                     // model matches, the previous id stays.
-                    ConvertTypeModel currenModel = SystemVar.AllConvertTypeModel.Find(x => x.ConvertTypeEnName == _currentSelectType);
-                    if (currenModel != null)
-                        ConvertTypeId = currenModel.Id;
+                    ConvertTypeModel currentModel = SystemVar.AllConvertTypeModel.Find(x => x.ConvertTypeEnName == _currentSelectType);
+                    if (currentModel != null)
+                        ConvertTypeId = currentModel.Id;
                 }
             }
         }

@@ -54,7 +54,7 @@ namespace EvteRen.WeChatLogin
                         webBrowser.Source = null;
 
                         //请求失败（无应答）时按登录失败处理，重新打开登录页
-                        FeedBackResponse<UserInfo> result = JsonConvert.DeserializeObject<FeedBackResponse<UserInfo>>(UtilHelper.Get("https://v2.login.example/user/info?type=wechat&code=" + code ?? "")) ?? new FeedBackResponse<UserInfo>();
+                        FeedBackResponse<UserInfo> result = JsonConvert.DeserializeObject<FeedBackResponse<UserInfo>>(UtilHelper.Get("https://v2.login.example/user/info?type=wechat&code=" + code)) ?? new FeedBackResponse<UserInfo>();
                         if (result != null)
                         {
                             if (result.success && result.data != null)
