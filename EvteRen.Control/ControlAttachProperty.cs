@@ -14,21 +14,21 @@ namespace EvteRen.Control
         /// <summary>
         /// 更换会员级别
         /// </summary>
-        public static readonly DependencyProperty MembershLevelProperty = DependencyProperty.RegisterAttached("MembershLevel", typeof(string), typeof(ControlAttachProperty),
+        public static readonly DependencyProperty MembershipLevelProperty = DependencyProperty.RegisterAttached("MembershipLevel", typeof(string), typeof(ControlAttachProperty),
        new FrameworkPropertyMetadata("1天VIP"));
 
         /// <summary>
         /// The level text defaults to the registered value until a RadioButton sets its own.
         /// </summary>
         [AttachedPropertyBrowsableForType(typeof(RadioButton))]
-        public static string GetMembershLevel(DependencyObject d)
+        public static string GetMembershipLevel(DependencyObject d)
         {
-            return (string)d.GetValue(MembershLevelProperty);
+            return (string)d.GetValue(MembershipLevelProperty);
         }
 
-        public static void SetMembershLevel(DependencyObject obj, string value)
+        public static void SetMembershipLevel(DependencyObject obj, string value)
         {
-            obj.SetValue(MembershLevelProperty, value);
+            obj.SetValue(MembershipLevelProperty, value);
         }
 
         /// <summary>

@@ -64,10 +64,10 @@ namespace EvteRen.Control
             _layout.Children.Add(grid);
             owner.Content = _layout;
 
-            var AlertPopup = new DeletePopup();
-            AlertPopup.Owner = owner;
+            var popup = new DeletePopup();
+            popup.Owner = owner;
 
-            return AlertPopup.ShowDialog().Value;
+            return popup.ShowDialog().Value;
         }
 
         /// <summary>
@@ -77,8 +77,7 @@ namespace EvteRen.Control
         void Window_Closed(object sender, EventArgs e)
         {
             Grid _layout = this.Owner.Content as Grid;
-            Object c = VisualTreeHelper.GetChild(_layout, 0);
-            UIElement _mainContent = c as UIElement;
+            UIElement _mainContent = VisualTreeHelper.GetChild(_layout, 0) as UIElement;
             _layout.Children.Remove(_mainContent);
             this.Owner.Content = _mainContent;
         }

@@ -114,8 +114,7 @@ namespace EvteRen.Control
         void Window_Closed(object sender, EventArgs e)
         {
             Grid _layout = this.Owner.Content as Grid;
-            Object c = VisualTreeHelper.GetChild(_layout, 0);
-            UIElement _mainContent = c as UIElement;
+            UIElement _mainContent = VisualTreeHelper.GetChild(_layout, 0) as UIElement;
             _layout.Children.Remove(_mainContent);
             this.Owner.Content = _mainContent;
         }

@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 namespace EvteRen.Control
 {
     /// <summary>
-    /// SelectPagesWindow.xaml 的交互逻辑
+    /// SelectPagesPopup.xaml 的交互逻辑
     /// </summary>
     public partial class SelectPagesPopup : Window
     {
@@ -149,8 +149,7 @@ namespace EvteRen.Control
         void Window_Closed(object sender, EventArgs e)
         {
             Grid _layout = this.Owner.Content as Grid;
-            Object c = VisualTreeHelper.GetChild(_layout, 0);
-            UIElement _mainContent = c as UIElement;
+            UIElement _mainContent = VisualTreeHelper.GetChild(_layout, 0) as UIElement;
             _layout.Children.Remove(_mainContent);
             this.Owner.Content = _mainContent;
         }

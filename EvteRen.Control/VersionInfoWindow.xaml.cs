@@ -10,7 +10,7 @@ using EvteRen.Util;
 namespace EvteRen.Control
 {
     /// <summary>
-    /// VersionInfo.xaml 的交互逻辑
+    /// VersionInfoWindow.xaml 的交互逻辑
     /// </summary>
     public partial class VersionInfoWindow : Window
     {
